@@ -382,9 +382,8 @@ namespace hwp_merge
             int select_index = this.listBox1.SelectedIndex;
             int end_index = this.listBox1.Items.Count;
 
-            // With no selection, select_index is -1, which passes this test. The -1 index then
-            // reaches Items[...].
-            if (select_index < end_index - 1)
+            // With no selection, select_index is -1 and nothing moves.
+            if (select_index >= 0 && select_index < end_index - 1)
             {
                 // The copy is inserted after the next item (select_index + 2), and the original
                 // still sits at select_index. For [a,b,c] with a selected: [a,b,a,c] becomes

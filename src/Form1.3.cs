@@ -1,10 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
-using HWPControl;
 using Microsoft.Win32;
 using System.Security.Permissions;
-using Excel = Microsoft.Office.Interop.Excel;
-using HWPCTRLLib;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.IO.Compression;

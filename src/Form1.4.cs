@@ -5,7 +5,6 @@ namespace hwp_merge
 {
     public partial class Form1 : Form
     {
-        private dynamic hwp;
         /// <summary>
         /// Message boxes are suppressed before the actions and reset at the end; an exception in
         /// between skips the reset and leaves them suppressed.

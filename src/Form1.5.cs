@@ -3,7 +3,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using hwp_merge.Properties;
-using 필수;
 
 namespace hwp_merge
 {

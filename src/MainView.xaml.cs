@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -331,6 +332,14 @@ namespace hwp_merge
             e.Handled = true;
         }
 
+        /// <summary>
+        /// Only the display changes: the items stay full paths for every handler that reads them.
+        /// </summary>
+        private void FileNameOnly_Changed(object sender, RoutedEventArgs e)
+        {
+            Files.ItemTemplate = FileNameOnly.IsChecked == true ? (DataTemplate)Resources["FileNameOnlyTemplate"] : null;
+        }
+
         public void ShowFileProgress(int current, int total, int listIndex)
         {
             ProgressCount.Text = current + "/" + total;
@@ -352,6 +361,20 @@ namespace hwp_merge
             ProgressCount.Visibility = Visibility.Collapsed;
             ProgressCount.Text = "";
             Files.SelectedIndex = -1;
+        }
+    }
+
+    /// <summary>Shows a listed path by its file name.</summary>
+    public sealed class FileNameConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Path.GetFileName(value as string);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -31,7 +31,7 @@ namespace hwp_merge
 
     internal sealed class UpdateClient : IDisposable
     {
-        internal const string Server = "https://zaltetia.example";
+        internal static readonly string Server = System.Configuration.ConfigurationManager.AppSettings["UpdateServer"] ?? "https://zaltetia.example";
         private readonly HttpClient http;
 
         /// <summary>
