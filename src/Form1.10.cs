@@ -219,7 +219,7 @@ namespace hwp_merge
         /// Writes the module path under HKCU for the current user only, then registers it with the
         /// automation object.
         /// </summary>
-        private void automation_filecheck()
+        private void automation_filecheck(dynamic target = null)
         {
             string filecheck = Application.StartupPath + "\\FilePathCheckerModuleExample.dll";
             RegistryKey HncReg = Registry.CurrentUser.OpenSubKey("SOFTWARE\\HNC\\HwpAutomation\\Modules", true);
@@ -235,15 +235,17 @@ namespace hwp_merge
             }
 
             HncReg.SetValue("FilePathCheckerModuleExample", filecheck);
+            HncReg.Close();
 
             try
             {
-                // The result is ignored; only an exception from RegisterModule triggers a restart.
-                bool registered = hwp.RegisterModule("FilePathCheckDLL", "FilePathCheckerModuleExample");
+                // The result is ignored; only an exception from RegisterModule on the shared
+                // instance triggers a restart. A target passed in is registered in its place.
+                bool registered = (target ?? hwp).RegisterModule("FilePathCheckDLL", "FilePathCheckerModuleExample");
             }
             catch
             {
-                restartHwp();
+                if (target == null) restartHwp();
             }
         }
 
@@ -267,12 +269,13 @@ namespace hwp_merge
                 // checker is registered again right after the window is hidden.
                 hwp = Activator.CreateInstance(hwpType);
                 hwp.XHwpWindows.Item(0).Visible = false;
-                // This call and automation_filecheck can call each other: if RegisterModule keeps
-                // throwing, the two keep restarting the instance without limit.
-                automation_filecheck();
+                // Registered directly, not through automation_filecheck, so a second failure ends
+                // in the catch below instead of another restart.
+                hwp.RegisterModule("FilePathCheckDLL", "FilePathCheckerModuleExample");
             }
             catch
             {
+                try { if (hwp != null) hwp.Quit(); } catch { }
                 hwp = null;
                 MessageBox.Show("아래한글을 시작할 수 없습니다. 프로그램 종료 후 다시 시작해보세요", "에러");
             }

@@ -247,7 +247,7 @@ namespace hwp_merge
 		{
 			HwpObject hwp = (HwpObject)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("2291CF00-64A1-4877-A9B4-68CFE89612D6")));
 
-			automation_filecheck();
+			automation_filecheck(hwp);
 
 			hwp.XHwpWindows.Item(0).Visible = true;
 			foreach (string a in listBox1.Items)
@@ -346,10 +346,10 @@ namespace hwp_merge
 			bool checked3 = this.checkBox5.Checked;
 			bool checked4 = this.checkBox6.Checked;
 			bool checked5 = this.check_jopan.Checked;
-			bool checked6 = this.완료후파일닫기ToolStripMenuItem.Checked;
+			bool checked6 = this.checkBox7.Checked;
 			string text = this.comboBox2.Text;
 			// The write order is the file format: a reader must read the same fields in this exact
-			// sequence, and completion-close is written twice.
+			// sequence.
 			using (BinaryWriter binaryWriter = new BinaryWriter(File.Open(path, FileMode.Create)))
 			{
 				binaryWriter.Write("HWP_Merge#");

@@ -287,7 +287,17 @@ namespace hwp_merge
         {
             // Walks every subfolder. The whole tree is read before filtering, so a large folder is
             // enumerated in full.
-            string[] list = System.IO.Directory.GetFileSystemEntries(textBox2.Text, "*", SearchOption.AllDirectories);
+            string[] list;
+            try
+            {
+                list = System.IO.Directory.GetFileSystemEntries(textBox2.Text, "*", SearchOption.AllDirectories);
+            }
+            catch (Exception ex)
+            {
+                // An empty or missing folder, or a subfolder that cannot be read, lists nothing.
+                MessageBox.Show(ex.Message, "폴더 읽기 오류");
+                return;
+            }
 
             foreach (string strItem in list)
             {

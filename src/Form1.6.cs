@@ -42,6 +42,8 @@ namespace hwp_merge
             // carried into this result.
             ResetDocument();
             automation_filecheck();
+            // A failed restart inside automation_filecheck leaves no word processor to work with.
+            if (hwp == null) return;
             // The major version is the text before the first comma of hwp.Version; windows are
             // hidden or shown only when it is above 8.
             int count = Convert.ToInt16(hwp.Version.Split(',')[0]);

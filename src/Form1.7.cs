@@ -46,6 +46,7 @@ namespace hwp_merge
             label10.Text = "출력중";
             ResetDocument();
             automation_filecheck();
+            if (hwp == null) return;
 
             hwp.XHwpWindows.Item(0).Visible = true;
             // Reset to 0 here and reused from this point on as the count of files already printed,
@@ -141,6 +142,7 @@ namespace hwp_merge
                     KeepWindowMovable();
                 }
                 label10.Text = "출력완료";
+                hwp.SetMessageBoxMode(0x000F0000);
                 if (완료후파일닫기ToolStripMenuItem.Checked != true) { hwp.XHwpWindows.Item(0).Visible = true; }
                 playsound("");
             }

@@ -50,6 +50,7 @@ namespace hwp_merge
             Form form3 = new Form3();
             form3.StartPosition = FormStartPosition.CenterParent;
             form3.ShowDialog();
+            form3.Dispose();
 
             // Runs only after the modal dialog closes, so the check mark reflects PageBorder_apply
             // as Form3 left it.

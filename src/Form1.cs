@@ -326,42 +326,48 @@ namespace hwp_merge
 
             if (conFile.Exists)
             {
-                using (BinaryReader br = new BinaryReader(System.IO.File.Open(cfgfilename, FileMode.Open)))
+                // A file too short for every field, such as one from an older version, is
+                // ignored as a whole and the defaults stay, because nothing is applied until
+                // all fields are read.
+                try
                 {
-                    // The first three strings are read and discarded only to advance the stream;
-                    // the field order below must match the writer exactly or every later value is
-                    // misread.
-                    br.ReadString(); br.ReadString(); br.ReadString();
-                    int win_x = br.ReadInt32(); int win_y = br.ReadInt32();
-                    bool check3 = br.ReadBoolean(); bool check4 = br.ReadBoolean();
-                    bool check5 = br.ReadBoolean(); bool check6 = br.ReadBoolean(); bool checkJopan = br.ReadBoolean();
-                    bool check7 = br.ReadBoolean(); string comboSelect = br.ReadString();
-                    // Read order fixes the meaning: ck1 border, ck2 close-after, ck3 hidden work,
-                    // ck4 memo removal. A truncated file throws EndOfStreamException here, which
-                    // reaches the startup catch in Form1_Shown.
-                    bool ck1 = br.ReadBoolean(); bool ck2 = br.ReadBoolean(); bool ck3 = br.ReadBoolean(); bool ck4 = br.ReadBoolean();
-
-                    쪽테두리넣기ToolStripMenuItem.Checked = ck1; 완료후파일닫기ToolStripMenuItem.Checked = ck2;
-                    작업중화면안보이게ToolStripMenuItem.Checked = ck3; 메모지우기ToolStripMenuItem.Checked = ck4;
-
-                    checkBox3.Checked = check3; checkBox4.Checked = check4; checkBox5.Checked = check5;
-                    // check7 is assigned to the same close-after menu item as ck2 and, being
-                    // later, wins whenever the two differ.
-                    checkBox6.Checked = check6; check_jopan.Checked = checkJopan; 완료후파일닫기ToolStripMenuItem.Checked = check7;
-
-                    // A saved printer choice is applied only when no ezPDF printer was found, so
-                    // an ezPDF match always overrides the stored selection.
-                    if (printerIndex < 0)
+                    using (BinaryReader br = new BinaryReader(System.IO.File.Open(cfgfilename, FileMode.Open)))
                     {
-                        // If the saved name is no longer installed, no valid item is selected, and
-                        // the next line falls back to the first printer.
-                        try { comboBox2.SelectedItem = comboSelect; } catch { }
-                        if (comboBox2.SelectedIndex < 0 && comboBox2.Items.Count > 0) comboBox2.SelectedIndex = 0;
+                        // The first three strings are read and discarded only to advance the stream;
+                        // the field order below must match the writer exactly or every later value is
+                        // misread.
+                        br.ReadString(); br.ReadString(); br.ReadString();
+                        int win_x = br.ReadInt32(); int win_y = br.ReadInt32();
+                        bool check3 = br.ReadBoolean(); bool check4 = br.ReadBoolean();
+                        bool check5 = br.ReadBoolean(); bool check6 = br.ReadBoolean(); bool checkJopan = br.ReadBoolean();
+                        bool check7 = br.ReadBoolean(); string comboSelect = br.ReadString();
+                        // Read order fixes the meaning: ck1 border, ck2 close-after, ck3 hidden work,
+                        // ck4 memo removal.
+                        bool ck1 = br.ReadBoolean(); bool ck2 = br.ReadBoolean(); bool ck3 = br.ReadBoolean(); bool ck4 = br.ReadBoolean();
+
+                        쪽테두리넣기ToolStripMenuItem.Checked = ck1; 완료후파일닫기ToolStripMenuItem.Checked = ck2;
+                        작업중화면안보이게ToolStripMenuItem.Checked = ck3; 메모지우기ToolStripMenuItem.Checked = ck4;
+
+                        checkBox3.Checked = check3; checkBox4.Checked = check4; checkBox5.Checked = check5;
+                        checkBox6.Checked = check6; check_jopan.Checked = checkJopan; checkBox7.Checked = check7;
+
+                        // A saved printer choice is applied only when no ezPDF printer was found, so
+                        // an ezPDF match always overrides the stored selection.
+                        if (printerIndex < 0)
+                        {
+                            // If the saved name is no longer installed, no valid item is selected, and
+                            // the next line falls back to the first printer.
+                            try { comboBox2.SelectedItem = comboSelect; } catch { }
+                            if (comboBox2.SelectedIndex < 0 && comboBox2.Items.Count > 0) comboBox2.SelectedIndex = 0;
+                        }
+                        this.StartPosition = FormStartPosition.Manual; 
+                        // The saved position is applied as read, with no check that it lies on a
+                        // connected screen.
+                        this.Location = new Point(win_x, win_y);
                     }
-                    this.StartPosition = FormStartPosition.Manual; 
-                    // The saved position is applied as read, with no check that it lies on a
-                    // connected screen.
-                    this.Location = new Point(win_x, win_y);
+                }
+                catch (EndOfStreamException)
+                {
                 }
             }
             

@@ -19,7 +19,14 @@ namespace hwp_merge
             label10.Text = "분할중";
 
             int j = 0, i, size;
-            int n = int.Parse(textBox5.Text);
+            int n;
+            // The page count must be a whole number of at least 1: 0 would divide by zero and a
+            // negative count would never move past the first page.
+            if (!int.TryParse(textBox5.Text, out n) || n < 1)
+            {
+                MessageBox.Show("나눌 쪽 수를 1 이상의 숫자로 입력해주세요.");
+                return;
+            }
 
             size = listBox1.Items.Count;
             if (size == 0)
@@ -32,6 +39,7 @@ namespace hwp_merge
             label10.Text = "분할중";
 
             automation_filecheck();
+            if (hwp == null) return;
 
             if (작업중화면안보이게ToolStripMenuItem.Checked)
                 hwp.XHwpWindows.Item(0).Visible = false;
