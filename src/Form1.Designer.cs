@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using MessageBox = System.Windows.Forms.MessageBox;
-using Microsoft.CSharp.RuntimeBinder;
 namespace hwp_merge
 {
     public partial class Form1 : Form

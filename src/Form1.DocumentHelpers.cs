@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using hwp_merge.Properties;
 
 namespace hwp_merge
 {

@@ -5,10 +5,6 @@ using System.Media;
 using System.Drawing;
 using System.Windows.Forms;
 using HwpObjectLib;
-using Microsoft.Win32;
-using System.Linq.Expressions;
-using System.Linq;
-using System.Runtime.Versioning;
 
 namespace hwp_merge
 {

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using HwpObjectLib;
 using System;
-using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;

@@ -1,22 +1,5 @@
 using System;
-using System.IO; /* FileStream */
-using System.Drawing.Imaging; /* ImageFormat */
-using System.Globalization;  /* CultureInfo */
-using System.Net; /* 인터넷 */
-using System.Net.Sockets; /* tcp */
-using System.Net.Http; /* 인터넷 */
-using System.Net.NetworkInformation; /* 네트워크 본인 */
-using System.Reflection; /* Invoke 사용시 이 네임 스페이스 선언 */
-using System.Runtime.InteropServices; /* voidPtr */
-using System.Security.Cryptography; /* SHA256 */
-using System.Text;  /* UTF8 */
-using System.Text.RegularExpressions; /* match */
-using System.Web.Script.Serialization;
-using System.Xml; /* Xml */
 using System.Windows.Forms;
-using Drawing = System.Drawing;
-using Forms = System.Windows.Forms;
-using Microsoft.Win32;
 
 
 namespace hwp_merge

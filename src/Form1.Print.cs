@@ -1,10 +1,5 @@
 using System;
-using System.Net.Http;
 using System.Windows.Forms;
-using System.Security.Cryptography;
-using Random = System.Random;
-using System.Media;
-using System.IO.Compression;
 
 
 namespace hwp_merge

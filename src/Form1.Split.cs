@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Diagnostics;
-using System.Web.Script.Serialization;
-using System.Runtime.InteropServices;
 
 
 namespace hwp_merge

@@ -1,12 +1,4 @@
-using System.Drawing;
 using System.Windows.Forms;
-using Microsoft.Win32;
-using System.Security.Permissions;
-using System.Net.Http;
-using System.Security.Cryptography;
-using System.IO.Compression;
-using System.Web.UI.WebControls;
-using System.Web.Script.Serialization;
 
 namespace hwp_merge
 {

@@ -1,6 +1,4 @@
 using System;
-using System.Net.Http;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
