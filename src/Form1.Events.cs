@@ -34,8 +34,7 @@ namespace hwp_merge
 
 		internal void HandleFileListKey(bool control, Keys key)
 		{
-			bool flag = key == Keys.A && control;
-			if (flag)
+			if (key == Keys.A && control)
 			{
 				for (int i = 0; i < this.listBox1.Items.Count; i++)
 				{
@@ -44,25 +43,22 @@ namespace hwp_merge
 			}
 			else
 			{
-				bool flag2 = key == Keys.X && control;
-				if (flag2)
+				if (key == Keys.X && control)
 				{
-					bool flag3 = this.listBox1.SelectedItem == null;
-					if (!flag3)
+					if (this.listBox1.SelectedItem != null)
 					{
 						// Ctrl+X copies the selected paths to the shared clipboard list before
 						// removing them from the list box, so a later Ctrl+V can put them back.
 						Form1.filelist.Clear();
-						foreach (object obj in this.listBox1.SelectedItems)
+						foreach (object item in this.listBox1.SelectedItems)
 						{
-							Form1.filelist.Add((string)obj);
+							Form1.filelist.Add((string)item);
 						}
 						// Removes from the highest index down so that each RemoveAt leaves the
 						// indices of the not-yet-visited items unchanged.
 						for (int j = this.listBox1.Items.Count - 1; j >= 0; j--)
 						{
-							bool flag4 = this.listBox1.GetSelected(j);
-							if (flag4)
+							if (this.listBox1.GetSelected(j))
 							{
 								this.listBox1.Items.RemoveAt(j);
 							}
@@ -72,15 +68,12 @@ namespace hwp_merge
 				}
 				else
 				{
-					bool flag5 = key == Keys.V && control;
-					if (flag5)
+					if (key == Keys.V && control)
 					{
-						bool flag6 = Form1.filelist.Count == 0;
-						if (!flag6)
+						if (Form1.filelist.Count != 0)
 						{
-							int selectedIndex2 = this.listBox1.SelectedIndex;
-							bool flag7 = selectedIndex2 == -1;
-							if (flag7)
+							int selectedIndex = this.listBox1.SelectedIndex;
+							if (selectedIndex == -1)
 							{
 								foreach (string path in Form1.filelist)
 								{
@@ -93,8 +86,8 @@ namespace hwp_merge
 								// so pasted paths keep their copied order instead of reversing.
 								foreach (string path in Form1.filelist)
 								{
-									this.listBox1.Items.Insert(selectedIndex2 + 1, path);
-									selectedIndex2++;
+									this.listBox1.Items.Insert(selectedIndex + 1, path);
+									selectedIndex++;
 								}
 							}
 							this.label11.Text = string.Format("파일 갯수 : {0}", this.listBox1.Items.Count);
@@ -102,13 +95,12 @@ namespace hwp_merge
 					}
 					else
 					{
-						bool flag8 = key == Keys.C && control;
-						if (flag8)
+						if (key == Keys.C && control)
 						{
 							Form1.filelist.Clear();
-							foreach (object obj2 in this.listBox1.SelectedItems)
+							foreach (object item in this.listBox1.SelectedItems)
 							{
-								Form1.filelist.Add((string)obj2);
+								Form1.filelist.Add((string)item);
 							}
 							// Clears the selection after the key event has been handled, so that
 							// the list box's own handling of the key does not reselect the item.
@@ -118,16 +110,14 @@ namespace hwp_merge
 						}
 						else
 						{
-							bool flag9 = key == Keys.Delete;
-							if (flag9)
+							if (key == Keys.Delete)
 							{
 								// Delete also empties the shared clipboard list, so a later Ctrl+V
 								// does nothing until new paths are copied or cut.
 								Form1.filelist.Clear();
 								for (int k = this.listBox1.Items.Count - 1; k >= 0; k--)
 								{
-									bool flag10 = this.listBox1.GetSelected(k);
-									if (flag10)
+									if (this.listBox1.GetSelected(k))
 									{
 										this.listBox1.Items.RemoveAt(k);
 									}
@@ -143,21 +133,19 @@ namespace hwp_merge
 		{
 			// An empty name means the default completion sound. PlaySync blocks the calling thread
 			// until playback ends.
-			bool flag = filename == "";
-			if (flag)
+			if (filename == "")
 			{
 				filename = "complete.wav";
 			}
-			SoundPlayer app = new SoundPlayer(filename);
-			app.PlaySync();
+			SoundPlayer player = new SoundPlayer(filename);
+			player.PlaySync();
 		}
 
 		private void listBox1_MouseDown(object sender, MouseEventArgs e)
 		{
 			// A press below the last item turns selection off for that click, so clicking empty
 			// space does not select the last row; MouseUp turns it back on.
-			bool flag = listBox1.ItemHeight * listBox1.Items.Count < e.Y;
-			if (flag)
+			if (listBox1.ItemHeight * listBox1.Items.Count < e.Y)
 			{
 				listBox1.SelectionMode = SelectionMode.None;
 			}
@@ -188,22 +176,22 @@ namespace hwp_merge
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
-				string[] array = (string[])e.Data.GetData(DataFormats.FileDrop);
+				string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
 				// Only the first dropped path is used, and only when it is a folder; the current
 				// output file name is kept and moved into that folder.
-				DirectoryInfo directoryInfo = new DirectoryInfo(array[0]);
+				DirectoryInfo directoryInfo = new DirectoryInfo(paths[0]);
 				if (directoryInfo.Exists)
 				{
-					string text;
+					string fileName;
 					if (!string.IsNullOrEmpty(textBox4.Text))
 					{
-						text = Path.GetFileName(textBox4.Text);
+						fileName = Path.GetFileName(textBox4.Text);
 					}
 					else
 					{
-						text = "한글합치기.hwp";
+						fileName = "한글합치기.hwp";
 					}
-					textBox4.Text = Path.Combine(array[0], text);
+					textBox4.Text = Path.Combine(paths[0], fileName);
 				}
 			}
 		}
@@ -231,7 +219,7 @@ namespace hwp_merge
 		
 		private void gotoPage(HwpObjectLib.HwpObject hwp, int pageNo)
 		{
-			hwp.HAction.Getdefault("Goto", hwp.HParameterSet.HGotoE.HSet);
+			hwp.HAction.GetDefault("Goto", hwp.HParameterSet.HGotoE.HSet);
 			hwp.HParameterSet.HGotoE.HSet.SetItem("DialogResult", pageNo);
 			// Selection index 1 makes Goto go to a page number, with the number passed through the
 			// DialogResult item.
@@ -246,9 +234,9 @@ namespace hwp_merge
 			automation_filecheck(hwp);
 
 			hwp.XHwpWindows.Item(0).Visible = true;
-			foreach (string a in listBox1.Items)
+			foreach (string path in listBox1.Items)
 			{
-				hwp.Open(a, null, 1);
+				hwp.Open(path, null, 1);
 				hwp.Run("MoveDocBegin");
 				int pageCount = hwp.PageCount;
 				hwp.Run("FileNewTab");
@@ -299,8 +287,7 @@ namespace hwp_merge
 		{
 			// Closing is refused while automation work is running, so the word-processor instance
 			// is not quit in the middle of a job.
-			bool flag = this.hwpWorkRunning;
-			if (flag)
+			if (this.hwpWorkRunning)
 			{
 				e.Cancel = true;
 			}
@@ -310,8 +297,7 @@ namespace hwp_merge
 				// close; the reference is then dropped either way.
 				try
 				{
-					bool flag2 = this.hwp == null;
-					if (!flag2)
+					if (this.hwp != null)
 					{
 						this.UseWaitCursor = true;
 						this.label10.Text = "한글을 종료하는 중...";
@@ -334,32 +320,22 @@ namespace hwp_merge
 			{
 				return;
 			}
-			int x = this.Location.X;
-			int y = this.Location.Y;
-			string path = "hwp_merge.cfg";
-			bool @checked = this.checkBox3.Checked;
-			bool checked2 = this.checkBox4.Checked;
-			bool checked3 = this.checkBox5.Checked;
-			bool checked4 = this.checkBox6.Checked;
-			bool checked5 = this.check_jopan.Checked;
-			bool checked6 = this.checkBox7.Checked;
-			string text = this.comboBox2.Text;
 			// The write order is the file format: a reader must read the same fields in this exact
 			// sequence.
-			using (BinaryWriter binaryWriter = new BinaryWriter(File.Open(path, FileMode.Create)))
+			using (BinaryWriter binaryWriter = new BinaryWriter(File.Open("hwp_merge.cfg", FileMode.Create)))
 			{
 				binaryWriter.Write("HWP_Merge#");
 				binaryWriter.Write(Form1.mac_add);
 				binaryWriter.Write(Form1.user_password);
-				binaryWriter.Write(x);
-				binaryWriter.Write(y);
-				binaryWriter.Write(@checked);
-				binaryWriter.Write(checked2);
-				binaryWriter.Write(checked3);
-				binaryWriter.Write(checked4);
-				binaryWriter.Write(checked5);
-				binaryWriter.Write(checked6);
-				binaryWriter.Write(text);
+				binaryWriter.Write(this.Location.X);
+				binaryWriter.Write(this.Location.Y);
+				binaryWriter.Write(this.checkBox3.Checked);
+				binaryWriter.Write(this.checkBox4.Checked);
+				binaryWriter.Write(this.checkBox5.Checked);
+				binaryWriter.Write(this.checkBox6.Checked);
+				binaryWriter.Write(this.check_jopan.Checked);
+				binaryWriter.Write(this.checkBox7.Checked);
+				binaryWriter.Write(this.comboBox2.Text);
 				binaryWriter.Write(this.쪽테두리넣기ToolStripMenuItem.Checked);
 				binaryWriter.Write(this.완료후파일닫기ToolStripMenuItem.Checked);
 				binaryWriter.Write(this.작업중화면안보이게ToolStripMenuItem.Checked);
@@ -369,8 +345,7 @@ namespace hwp_merge
 
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing && this.components != null;
-			if (flag)
+			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
 			}

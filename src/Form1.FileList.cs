@@ -116,14 +116,14 @@ namespace hwp_merge
         /// Runs BreakPara before inserting, so the text always starts in a new paragraph after the
         /// cursor rather than joining the current one.
         /// </summary>
-        private void typing (HwpObject hwp,string sss)
+        private void typing (HwpObject hwp,string text)
         {
             dynamic textAction = hwp.CreateAction("InsertText");
 
             dynamic stringSet = textAction.CreateSet();
 
             hwp.Run("BreakPara");
-            stringSet.SetItem("Text", sss);
+            stringSet.SetItem("Text", text);
             textAction.Execute(stringSet);
 
         }

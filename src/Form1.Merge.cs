@@ -29,13 +29,13 @@ namespace hwp_merge
             if (hwp == null) return;
             // The major version is the text before the first comma of hwp.Version; windows are
             // hidden or shown only when it is above 8.
-            int count = Convert.ToInt16(hwp.Version.Split(',')[0]);
-            if (작업중화면안보이게ToolStripMenuItem.Checked) { if (count > 8) hwp.XHwpWindows.Item(0).Visible = false; }
-            else { if (count > 8) hwp.XHwpWindows.Item(0).Visible = true; }
+            int majorVersion = Convert.ToInt16(hwp.Version.Split(',')[0]);
+            if (작업중화면안보이게ToolStripMenuItem.Checked) { if (majorVersion > 8) hwp.XHwpWindows.Item(0).Visible = false; }
+            else { if (majorVersion > 8) hwp.XHwpWindows.Item(0).Visible = true; }
             hwp.SetMessageBoxMode(0x00010001); BeginHwpWork();
             try
             {
-                int per = 0;
+                int insertedCount = 0;
                 int fcount = listBox1.Items.Count;
                 for (int i = 0; i < fcount; i++)
                 {
@@ -56,7 +56,7 @@ namespace hwp_merge
                     hwp.HAction.Execute("InsertFile", hwp.HParameterSet.HInsertFile.HSet);
                     // After each insert the caret is moved by MovePos(3, 0, 0), so the next file,
                     // demo lines or closing line are added after the inserted text.
-                    hwp.MovePos(3, 0, 0); per = per + 1;
+                    hwp.MovePos(3, 0, 0); insertedCount = insertedCount + 1;
 
                     if (!Genuine)
                     {
@@ -76,7 +76,7 @@ namespace hwp_merge
                         change_text_style(hwp, add_text_fontname, add_text_point, add_text_bold, add_text_rgb);
                         typing(hwp, add_text);
                     }
-                    progressBar1.Value = per;
+                    progressBar1.Value = insertedCount;
                     progressBar1.PerformStep();
                     KeepWindowMovable();
                 }
@@ -107,7 +107,7 @@ namespace hwp_merge
                 // exception.
                 hwp.SetMessageBoxMode(0x000F0000);
                 label10.Text = "결합완료";
-                if (!완료후파일닫기ToolStripMenuItem.Checked && count > 8)
+                if (!완료후파일닫기ToolStripMenuItem.Checked && majorVersion > 8)
                     hwp.XHwpWindows.Item(0).Visible = true;
                 playsound("");
             }

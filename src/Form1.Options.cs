@@ -240,7 +240,7 @@ namespace hwp_merge
             {
                 // The result is ignored; only an exception from RegisterModule on the shared
                 // instance triggers a restart. A target passed in is registered in its place.
-                bool registered = (target ?? hwp).RegisterModule("FilePathCheckDLL", "FilePathCheckerModuleExample");
+                (target ?? hwp).RegisterModule("FilePathCheckDLL", "FilePathCheckerModuleExample");
             }
             catch
             {

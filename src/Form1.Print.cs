@@ -18,9 +18,9 @@ namespace hwp_merge
                 return;
             }
 
-            int intNumMin = listBox1.Items.Count;
-            progressBar1.Maximum = intNumMin;
-            if (intNumMin == 0)
+            int count = listBox1.Items.Count;
+            progressBar1.Maximum = count;
+            if (count == 0)
             {
                 MessageBox.Show("출력할 파일 목록이 없습니다.");
                 return;
@@ -46,7 +46,7 @@ namespace hwp_merge
             hwp.XHwpWindows.Item(0).Visible = true;
             // Reset to 0 here and reused from this point on as the count of files already printed,
             // which drives the progress bar.
-            intNumMin = 0;
+            count = 0;
             BeginHwpWork();
             try
             {
@@ -55,8 +55,8 @@ namespace hwp_merge
                 {
                     ShowWorkingFile(j, fileCount);
 
-                    string tmpStrl = listBox1.Items[j].ToString();
-                    hwp.Open(tmpStrl, null, null);
+                    string item = listBox1.Items[j].ToString();
+                    hwp.Open(item, null, null);
                     // Set right after Open, so it governs message boxes from the print action
                     // below, not from this Open.
                     hwp.SetMessageBoxMode(0x00000001 | 0x00001000); /////171124 파일형식 무시하도록 / 171125 메세지박스 결과처리함수 호출
@@ -126,10 +126,10 @@ namespace hwp_merge
                     printAct.Execute(printSet);
 
                     
-                    intNumMin = intNumMin + 1;
+                    count = count + 1;
                     // Value counts finished files and reaches Maximum after the last one, because
                     // Maximum was set to the list count before the loop.
-                    progressBar1.Value = intNumMin;
+                    progressBar1.Value = count;
                     // PerformStep runs after Value is already set to the count, so it only moves
                     // the bar if Step pushes it further, and it stays clamped at Maximum.
                     progressBar1.PerformStep();

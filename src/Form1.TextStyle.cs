@@ -44,10 +44,7 @@ namespace hwp_merge
             hwp.HParameterSet.HCharShape.SpacingOther = 0;
             hwp.HParameterSet.HCharShape.Bold = bold;        // 진하게
             // 글자색상
-            byte r = rgb[0];
-            byte g = rgb[1];
-            byte b = rgb[2];
-            hwp.HParameterSet.HCharShape.TextColor = System.Drawing.Color.FromArgb(r, g, b);         // 색상
+            hwp.HParameterSet.HCharShape.TextColor = System.Drawing.Color.FromArgb(rgb[0], rgb[1], rgb[2]);         // 색상
             // Execute applies the filled set to the current selection, so the text to restyle must
             // already be selected when this method is called.
             hwp.HAction.Execute("CharShape", hwp.HParameterSet.HCharShape.HSet);

@@ -15,7 +15,7 @@ namespace hwp_merge
 {
     public partial class Form1 : Form
     {
-        // --- 기능 1: 타이틀 바 색상 제어용 API ---
+        // 타이틀 바 색상 제어용 API
         [DllImport("dwmapi.dll", EntryPoint = "DwmSetWindowAttribute")]
         private static extern int DwmSetWindowAttribute(IntPtr hwnd, int attr, ref int attrValue, int attrSize);
 
@@ -145,7 +145,7 @@ namespace hwp_merge
             }
     
             // ==========================================================
-            // [Step 1] 다크 모드 설정
+            // 다크 모드 설정
             // ==========================================================
             int darkMode = dark ? 1 : 0; 
             
@@ -156,7 +156,7 @@ namespace hwp_merge
             DwmSetWindowAttribute(form.Handle, 19, ref darkMode, sizeof(int));
     
             // ==========================================================
-            // [Step 2] 윈도우 11 타이틀 바 색상 (COLORREF 0x00BBGGRR)
+            // 윈도우 11 타이틀 바 색상 (COLORREF 0x00BBGGRR)
             // ==========================================================
             int bgColor = dark ? 0x202020 : 0xF8F6F3;         // 타이틀바 배경색
             int textColor = dark ? 0xF3F3F3 : 0x33281C;       // 제목 글자색
@@ -169,7 +169,7 @@ namespace hwp_merge
             DwmSetWindowAttribute(form.Handle, 34, ref borderColor, sizeof(int));
     
             // ==========================================================
-            // [Step 3] 폼 클라이언트 바탕색
+            // 폼 클라이언트 바탕색
             // ==========================================================
             if (dark)
             {
@@ -340,12 +340,10 @@ namespace hwp_merge
                         bool check3 = br.ReadBoolean(); bool check4 = br.ReadBoolean();
                         bool check5 = br.ReadBoolean(); bool check6 = br.ReadBoolean(); bool checkJopan = br.ReadBoolean();
                         bool check7 = br.ReadBoolean(); string comboSelect = br.ReadString();
-                        // Read order fixes the meaning: ck1 border, ck2 close-after, ck3 hidden work,
-                        // ck4 memo removal.
-                        bool ck1 = br.ReadBoolean(); bool ck2 = br.ReadBoolean(); bool ck3 = br.ReadBoolean(); bool ck4 = br.ReadBoolean();
+                        bool pageBorder = br.ReadBoolean(); bool closeAfter = br.ReadBoolean(); bool hideWork = br.ReadBoolean(); bool deleteMemo = br.ReadBoolean();
 
-                        쪽테두리넣기ToolStripMenuItem.Checked = ck1; 완료후파일닫기ToolStripMenuItem.Checked = ck2;
-                        작업중화면안보이게ToolStripMenuItem.Checked = ck3; 메모지우기ToolStripMenuItem.Checked = ck4;
+                        쪽테두리넣기ToolStripMenuItem.Checked = pageBorder; 완료후파일닫기ToolStripMenuItem.Checked = closeAfter;
+                        작업중화면안보이게ToolStripMenuItem.Checked = hideWork; 메모지우기ToolStripMenuItem.Checked = deleteMemo;
 
                         checkBox3.Checked = check3; checkBox4.Checked = check4; checkBox5.Checked = check5;
                         checkBox6.Checked = check6; check_jopan.Checked = checkJopan; checkBox7.Checked = check7;
@@ -405,14 +403,14 @@ namespace hwp_merge
                 hwp = Activator.CreateInstance(hwpType);
                 // Only the first comma-separated part of the version is used as the lookup key,
                 // for example "10" maps to 2018.
-                string message = ((string)hwp.Version).Split(',')[0];
+                string version = ((string)hwp.Version).Split(',')[0];
                 Dictionary<string, string> versionmatch = new Dictionary<string, string>()
                 { {"8","2010"},{"9","2014"},{"9.6","NEO"},{"10","2018"},{"11","2020"},{"12","2022"},{"13","2024"}};
-                label5.Text = "아래한글 버전 : " + (versionmatch.ContainsKey(message) ? versionmatch[message] : message);
+                label5.Text = "아래한글 버전 : " + (versionmatch.ContainsKey(version) ? versionmatch[version] : version);
 
                 // Convert.ToInt16 throws on keys such as "9.6"; the empty catch then leaves the
                 // window visibility unchanged.
-                try { if (Convert.ToInt16(message) > 8) hwp.XHwpWindows.Item(0).Visible = false; } catch { }
+                try { if (Convert.ToInt16(version) > 8) hwp.XHwpWindows.Item(0).Visible = false; } catch { }
                 automation_filecheck(); 
                 return (hwp != null);
             }
